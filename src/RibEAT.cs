@@ -213,5 +213,76 @@ namespace EAT
             }
         }
 
+        /// <summary>
+        /// 定位至上一表
+        /// </summary>
+
+
+        private void btnTOCprevious_Click(object sender, RibbonControlEventArgs e)
+        {
+            SelectVisibleSheet(Globals.ThisAddIn.Application.ActiveWorkbook.ActiveSheet.Index - 1, -1);
+        }
+
+        /// <summary>
+        /// 定位至下一表
+        /// </summary>
+
+
+        private void btnTOCnext_Click(object sender, RibbonControlEventArgs e)
+        {
+            SelectVisibleSheet(Globals.ThisAddIn.Application.ActiveWorkbook.ActiveSheet.Index + 1, 1);
+        }
+
+        /// <summary>
+        /// 定位至末表
+        /// </summary>
+
+
+        private void btnTOClast_Click(object sender, RibbonControlEventArgs e)
+        {
+            SelectVisibleSheet(Globals.ThisAddIn.Application.ActiveWorkbook.Sheets.Count, -1);
+        }
+
+        /// <summary>
+        /// 从第start张表起，按step方向选中第一张可见的表；没有则不变
+        /// </summary>
+        private void SelectVisibleSheet(int start, int step)
+        {
+            Workbook wb = Globals.ThisAddIn.Application.ActiveWorkbook;
+
+            for (int i = start; i >= 1 && i <= wb.Sheets.Count; i += step)
+            {
+                if (wb.Sheets[i].Visible == -1)
+                {
+                    wb.Sheets[i].Select();
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 创建目录：在最前面插入“目录”表，A列逐行链接到其他各表
+        /// </summary>
+        private void CreateTOC()
+        {
+            Workbook wb = Globals.ThisAddIn.Application.ActiveWorkbook;
+
+            foreach (Worksheet wt in wb.Worksheets)
+            {
+                if (wt.Name == "目录")
+                {
+                    System.Windows.Forms.MessageBox.Show("目录已存在！", "Excel分析师", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    return;
+                }
+            }
+
+            Worksheet toc = wb.Worksheets.Add(wb.Sheets[1]);   //新表成为活动表
+            toc.Name = "目录";
+            for (int i = 2; i <= wb.Sheets.Count; i++)
+            {
+                toc.Hyperlinks.Add(toc.Cells[i - 1, 1], "", "'" + wb.Sheets[i].Name + "'!A1", Missing.Value, wb.Sheets[i].Name);
+            }
+        }
+
     }
 }

@@ -1,3 +1,27 @@
 namespace EAT
 {
+    public sealed partial class ThisAddIn : Microsoft.Office.Tools.AddInBase
+    {
+        internal Microsoft.Office.Interop.Excel.Application Application;
+
+        public ThisAddIn(Microsoft.Office.Tools.Excel.ApplicationFactory factory, System.IServiceProvider serviceProvider)
+            : base(factory, serviceProvider)
+        {
+            Globals.Factory = factory;
+        }
+
+        protected override void Initialize()
+        {
+            base.Initialize();
+            this.Application = this.GetHostItem<Microsoft.Office.Interop.Excel.Application>(typeof(Microsoft.Office.Interop.Excel.Application), "Application");
+            Globals.ThisAddIn = this;
+        }
+    }
+
+    internal sealed partial class Globals
+    {
+        internal static ThisAddIn ThisAddIn;
+
+        internal static Microsoft.Office.Tools.Excel.ApplicationFactory Factory;
+    }
 }
