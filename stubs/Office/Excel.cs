@@ -231,7 +231,7 @@ namespace Microsoft.Office.Interop.Excel
             get => Find()?.Value;
             set
             {
-                Cell cell = sheet.CellAt(top, left);
+                Cell cell = Make();
                 object v = value;
                 if (v is string s && s == "") v = null;
                 else if (v is string t && cell.NumberFormat != "@" && double.TryParse(t, NumberStyles.Float, CultureInfo.CurrentCulture, out double d)) v = d;
@@ -258,7 +258,7 @@ namespace Microsoft.Office.Interop.Excel
         public string NumberFormatLocal
         {
             get => Find()?.NumberFormat ?? "General";
-            set => sheet.CellAt(top, left).NumberFormat = value;
+            set => Make().NumberFormat = value;
         }
 
         /// <summary>Constants: the cells holding a typed-in value (COMException when none); LastCell: the used range's bottom right.</summary>

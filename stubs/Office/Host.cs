@@ -59,9 +59,9 @@ namespace Microsoft.Office.Tools
                     row++;
                     for (int column = 1; column <= cells.Length; column++)
                     {
-                        if (cells[column - 1] == "") continue;
-                        Cell cell = sheet.CellAt(row, column);
                         string value = cells[column - 1];
+                        if (value == "") continue;
+                        Cell cell = sheet.CellAt(row, column);
                         if (value.StartsWith("=")) cell.Formula = value;
                         else cell.Value = value.StartsWith("'") ? value.Substring(1)
                             : double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : (object)value;
@@ -69,7 +69,8 @@ namespace Microsoft.Office.Tools
                 }
                 else if (words[0] == "name")
                 {
-                    book.Names.Add(words[1].Split(' ')[0], words[1].Split(new[] { ' ' }, 2)[1]);
+                    string[] name = words[1].Split(new[] { ' ' }, 2);
+                    book.Names.Add(name[0], name[1]);
                 }
                 else if (words[0] == "select")
                 {
@@ -95,7 +96,8 @@ namespace Microsoft.Office.Tools
             {
                 text.AppendLine("> " + (sheet.Visible == 0 ? "hidden" : sheet.Visible == 2 ? "veryhidden" : "sheet") + " " + sheet.Name);
                 var used = sheet.cells.Where(p => !p.Value.Empty).ToList();
-                for (int row = 1; row <= (used.Count == 0 ? 0 : used.Max(p => p.Key.Row)); row++)
+                int rows = used.Count == 0 ? 0 : used.Max(p => p.Key.Row);
+                for (int row = 1; row <= rows; row++)
                 {
                     int last = used.Where(p => p.Key.Row == row).Select(p => p.Key.Column).DefaultIfEmpty(0).Max();
                     text.AppendLine(string.Join("\t", Enumerable.Range(1, last).Select(column => Show(sheet.cells.TryGetValue((row, column), out Cell cell) ? cell : null))));
