@@ -96,7 +96,7 @@ namespace EAT
         private void btnSheetHide_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e)
         {
             Boolean isHidden = false;
-            foreach (Excel.Worksheet ws in Globals.ThisAddIn.Application.ActiveWorkbook.Sheets)
+            foreach (Excel.Worksheet ws in Globals.ThisAddIn.Application.ActiveWorkbook.Worksheets)
             {
                 // Any value other than xlSheetVisible is unhidden, so both hidden and very hidden
                 // sheets are shown.

@@ -22,6 +22,7 @@ namespace EAT
                 Excel.Range lRng = (Excel.Range)Globals.ThisAddIn.Application.Selection;
                 foreach (Excel.Range tCell in lRng)
                 {
+                    if (!(tCell.Value2 is string)) continue;
                     String sReplace = null;
                     System.Globalization.CultureInfo currCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
                     // Spaces and commas are swapped for digit runs before title casing. Any cell
@@ -38,6 +39,7 @@ namespace EAT
                 Excel.Range lRng = Globals.ThisAddIn.Application.Selection.SpecialCells(Excel.XlCellType.xlCellTypeConstants);
                 foreach (Excel.Range tCell in lRng)
                 {
+                    if (!(tCell.Value2 is string)) continue;
                     String sReplace = null;
                     System.Globalization.CultureInfo currCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
                     sReplace = System.Text.RegularExpressions.Regex.Replace(tCell.Text.ToLower(), " ", "12345678987654321");
@@ -54,14 +56,16 @@ namespace EAT
                 Excel.Range lRng = (Excel.Range)Globals.ThisAddIn.Application.Selection;
                 foreach (Excel.Range tCell in lRng)
                 {
-                    // Text is the displayed string, so the formatted text is stored, not the
-                    // underlying value.
+                    // Only text is changed: Text is the displayed string, so a number written back
+                    // from it would keep only what its format shows.
+                    if (!(tCell.Value2 is string)) continue;
                     tCell.Value2 = (tCell.Text).ToLower();
                 }
 			} else {
                 Excel.Range lRng = Globals.ThisAddIn.Application.Selection.SpecialCells(Excel.XlCellType.xlCellTypeConstants);
                 foreach (Excel.Range tCell in lRng)
                 {
+                    if (!(tCell.Value2 is string)) continue;
                     tCell.Value2 = (tCell.Text).ToLower();
                 }
             }
@@ -75,12 +79,14 @@ namespace EAT
                 Excel.Range lRng = (Excel.Range)Globals.ThisAddIn.Application.Selection;
                 foreach (Excel.Range tCell in lRng)
                 {
+                    if (!(tCell.Value2 is string)) continue;
                     tCell.Value2 = (tCell.Text).ToUpper();
                 }
 			} else {
                 Excel.Range lRng = Globals.ThisAddIn.Application.Selection.SpecialCells(Excel.XlCellType.xlCellTypeConstants);
                 foreach (Excel.Range tCell in lRng)
                 {
+                    if (!(tCell.Value2 is string)) continue;
                     tCell.Value2 = (tCell.Text).ToUpper();
                 }
 			}

@@ -24,6 +24,7 @@ namespace EAT
             }
             foreach (Range r in selectedRange)
             {
+                if (!(r.Value2 is string)) continue;
                 var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
                 // ToTitleCase keeps all-capital words unchanged, so the text is lowered first.
                 r.Value2 = culture.TextInfo.ToTitleCase(r.Text.ToLower());
@@ -43,6 +44,7 @@ namespace EAT
             }
             foreach (Range r in selectedRange)
             {
+                if (!(r.Value2 is string)) continue;
                 char[] charArray = r.Text.ToCharArray();
                 // Empty text leaves this null, so null is written back to the cell.
                 string resultString = null;
@@ -79,6 +81,7 @@ namespace EAT
             }
             foreach (Range r in selectedRange)
             {
+                if (!(r.Value2 is string)) continue;
                 char[] charArray = r.Text.ToCharArray();
                 for (int i = 0; i < charArray.Length; i++)
                 {

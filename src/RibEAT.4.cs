@@ -30,9 +30,9 @@ namespace EAT
                         c[i] = Convert.ToChar(12288);
                         continue;
                     }
-                    // Codes below 127 map to full-width by adding 65248, so 'A' (65) becomes
-                    // 65313.
-                    if (c[i] < 127)
+                    // Codes 33 to 126 map to full-width by adding 65248, so 'A' (65) becomes
+                    // 65313; control characters such as line breaks and tabs stay.
+                    if (c[i] > 32 && c[i] < 127)
                         c[i] = (char)(c[i] + 65248);
                 }
                 r.Value2 = new string(c);

@@ -34,7 +34,7 @@ namespace EAT
                         // alone.
                         if (obj.Value.GetType().ToString() == "System.String")
                         {
-                            Regex r = new Regex(@"^[+-]?\d*[.]?\d*$");
+                            Regex r = new Regex(@"^[+-]?(?=[.]?\d)\d*[.]?\d*$");
                             if (r.IsMatch(obj.Value2))
                             {
                                 // Writing a decimal stores a real number in place of the text.

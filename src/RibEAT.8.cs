@@ -40,23 +40,28 @@ namespace EAT
             var objWB = Globals.ThisAddIn.Application.ActiveWorkbook;
             var objAPP = Globals.ThisAddIn.Application;
 
-            // Walk backwards so deleting sheet i leaves the indices of the sheets still to visit
-            // unchanged.
-            for (var i = objWB.Sheets.Count; i >= 1; i--)
+            try
             {
-                if (!((objAPP.WorksheetFunction.CountA(objWB.Sheets[i].UsedRange.Cells) != 0)))
+                // Walk backwards so deleting sheet i leaves the indices of the sheets still to visit
+                // unchanged. Chart sheets have no cells and are passed over.
+                for (var i = objWB.Worksheets.Count; i >= 1; i--)
                 {
-                    // A workbook must keep at least one sheet, so the last empty sheet is kept.
-                    if (objWB.Sheets.Count >= 2)
+                    if (!((objAPP.WorksheetFunction.CountA(objWB.Worksheets[i].UsedRange.Cells) != 0)))
                     {
-                        objWB.Sheets[i].Delete();
-                        blnExistAnyOne = true;
+                        // A workbook must keep at least one sheet, so the last empty sheet is kept.
+                        if (objWB.Sheets.Count >= 2)
+                        {
+                            objWB.Worksheets[i].Delete();
+                            blnExistAnyOne = true;
+                        }
                     }
                 }
             }
-
-            Globals.ThisAddIn.Application.DisplayAlerts = true;
-            Globals.ThisAddIn.Application.ScreenUpdating = true;
+            finally
+            {
+                Globals.ThisAddIn.Application.DisplayAlerts = true;
+                Globals.ThisAddIn.Application.ScreenUpdating = true;
+            }
 
             if ((!blnExistAnyOne))
             {

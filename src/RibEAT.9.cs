@@ -11,99 +11,119 @@ namespace EAT
         private void btnRowBlank_Click(object sender, RibbonControlEventArgs e)
         {                 
             // Redraws and confirmation prompts are off while deleting, and are turned back on at
-            // the end.
+            // the end, also when the sheet can't be handled.
             Globals.ThisAddIn.Application.ScreenUpdating = false;
             Globals.ThisAddIn.Application.DisplayAlerts = false;
-            Microsoft.Office.Interop.Excel.Worksheet sheet = Globals.ThisAddIn.Application.ActiveSheet;
-            Microsoft.Office.Interop.Excel.Application oXL = Globals.ThisAddIn.Application;
-            // If the used range holds no values there is nothing to delete, so the user is told
-            // instead.
-            if (oXL.WorksheetFunction.CountA(sheet.UsedRange.Cells) > 0)
+            try
             {
-                // The last cell bounds the scan, so rows past it are never checked.
-                var lUsedRange = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
-                // Walks bottom-up because each delete shifts the rows below it up by one; going
-                // top-down would skip the row after every deleted one. Example: with rows 3 and 4
-                // empty, deleting row 3 moves row 4 into row 3.
-                for (int i = lUsedRange.Row; i >= 1; i--)
+                Microsoft.Office.Interop.Excel.Worksheet sheet = Globals.ThisAddIn.Application.ActiveSheet;
+                Microsoft.Office.Interop.Excel.Application oXL = Globals.ThisAddIn.Application;
+                // If the used range holds no values there is nothing to delete, so the user is told
+                // instead.
+                if (oXL.WorksheetFunction.CountA(sheet.UsedRange.Cells) > 0)
                 {
-                    // CountA counts any non-empty cell, so a row whose only content is a formula
-                    // returning "" is kept.
-                    if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Rows[i])) == 0))
+                    // The last cell bounds the scan, so rows past it are never checked.
+                    var lUsedRange = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
+                    // Walks bottom-up because each delete shifts the rows below it up by one; going
+                    // top-down would skip the row after every deleted one. Example: with rows 3 and 4
+                    // empty, deleting row 3 moves row 4 into row 3.
+                    for (int i = lUsedRange.Row; i >= 1; i--)
                     {
-                        sheet.Rows[i].Delete();
+                        // CountA counts any non-empty cell, so a row whose only content is a formula
+                        // returning "" is kept.
+                        if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Rows[i])) == 0))
+                        {
+                            sheet.Rows[i].Delete();
+                        }
                     }
                 }
+                else
+                {
+                    MessageBox.Show(sheet.Name + "表为空表！", "Excel分析师", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                }
             }
-            else
+            finally
             {
-                MessageBox.Show(sheet.Name + "表为空表！", "Excel分析师", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                Globals.ThisAddIn.Application.DisplayAlerts = true;
+                Globals.ThisAddIn.Application.ScreenUpdating = true;
             }
-            Globals.ThisAddIn.Application.DisplayAlerts = true;
-            Globals.ThisAddIn.Application.ScreenUpdating = true;
         }
 
         private void btnColBlank_Click(object sender, RibbonControlEventArgs e)
         {
             Globals.ThisAddIn.Application.ScreenUpdating = false;
             Globals.ThisAddIn.Application.DisplayAlerts = false;
-            Microsoft.Office.Interop.Excel.Worksheet sheet = Globals.ThisAddIn.Application.ActiveSheet;
-            Microsoft.Office.Interop.Excel.Application oXL = Globals.ThisAddIn.Application;
-            if (oXL.WorksheetFunction.CountA(sheet.UsedRange.Cells) > 0)
+            try
             {
-                var lUsedRange = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
-                // Runs right-to-left, since deleting a column shifts the columns to its right one
-                // place left.
-                for (int i = lUsedRange.Column; i >= 1; i--)
+                Microsoft.Office.Interop.Excel.Worksheet sheet = Globals.ThisAddIn.Application.ActiveSheet;
+                Microsoft.Office.Interop.Excel.Application oXL = Globals.ThisAddIn.Application;
+                if (oXL.WorksheetFunction.CountA(sheet.UsedRange.Cells) > 0)
                 {
-                    if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Columns[i])) == 0))
+                    var lUsedRange = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
+                    // Runs right-to-left, since deleting a column shifts the columns to its right one
+                    // place left.
+                    for (int i = lUsedRange.Column; i >= 1; i--)
                     {
-                        sheet.Columns[i].Delete();
+                        if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Columns[i])) == 0))
+                        {
+                            sheet.Columns[i].Delete();
+                        }
                     }
                 }
+                else
+                {
+                    MessageBox.Show(sheet.Name + "表为空表！", "Excel分析师", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                }
             }
-            else
+            finally
             {
-                MessageBox.Show(sheet.Name + "表为空表！", "Excel分析师", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                Globals.ThisAddIn.Application.DisplayAlerts = true;
+                Globals.ThisAddIn.Application.ScreenUpdating = true;
             }
-            Globals.ThisAddIn.Application.DisplayAlerts = true;
-            Globals.ThisAddIn.Application.ScreenUpdating = true;
         }
 
         private void btnAllRCblank_Click(object sender, RibbonControlEventArgs e)
         {
             Globals.ThisAddIn.Application.ScreenUpdating = false;
             Globals.ThisAddIn.Application.DisplayAlerts = false;
-            Microsoft.Office.Interop.Excel.Worksheet sheet = Globals.ThisAddIn.Application.ActiveSheet;
-            Microsoft.Office.Interop.Excel.Application oXL = Globals.ThisAddIn.Application;
-            if (oXL.WorksheetFunction.CountA(sheet.UsedRange.Cells) > 0)
+            try
             {
-                var lUsedRange = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
-                int lRowCount = lUsedRange.Column;
-                // Columns are cleared before rows, and each loop runs from the far end for the
-                // same shifting reason.
-                for (int i = lRowCount; i >= 1; i--)
+                Microsoft.Office.Interop.Excel.Worksheet sheet = Globals.ThisAddIn.Application.ActiveSheet;
+                Microsoft.Office.Interop.Excel.Application oXL = Globals.ThisAddIn.Application;
+                if (oXL.WorksheetFunction.CountA(sheet.UsedRange.Cells) > 0)
                 {
-                    if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Columns[i])) == 0))
+                    var lUsedRange = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
+                    int lRowCount = lUsedRange.Column;
+                    // The last cell's row is read now: deleting its column deletes the last cell.
+                    int lLastRow = lUsedRange.Row;
+                    // Columns are cleared before rows, and each loop runs from the far end for the
+                    // same shifting reason.
+                    for (int i = lRowCount; i >= 1; i--)
                     {
-                        sheet.Columns[i].Delete();
+                        if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Columns[i])) == 0))
+                        {
+                            sheet.Columns[i].Delete();
+                        }
+                    }
+                    lRowCount = lLastRow;
+                    for (int j = lRowCount; j >= 1; j--)
+                    {
+                        if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Rows[j])) == 0))
+                        {
+                            sheet.Rows[j].Delete();
+                        }
                     }
                 }
-                lRowCount = lUsedRange.Row;
-                for (int j = lRowCount; j >= 1; j--)
+                else
                 {
-                    if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Rows[j])) == 0))
-                    {
-                        sheet.Rows[j].Delete();
-                    }
+                    MessageBox.Show(sheet.Name + "表为空表！", "Excel分析师", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
-            else
+            finally
             {
-                MessageBox.Show(sheet.Name + "表为空表！", "Excel分析师", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                Globals.ThisAddIn.Application.DisplayAlerts = true;
+                Globals.ThisAddIn.Application.ScreenUpdating = true;
             }
-            Globals.ThisAddIn.Application.DisplayAlerts = true;
-            Globals.ThisAddIn.Application.ScreenUpdating = true;
         }       
     }
 }

@@ -71,7 +71,7 @@ namespace EAT
         private void btnSmile_Click(object sender, RibbonControlEventArgs e)
         {
             Microsoft.Office.Interop.Outlook.Application app = new Microsoft.Office.Interop.Outlook.Application();
-            MAPIFolder folder = app.GetNamespace("MAPI").GetDefaultFolder(OlDefaultFolders.olFolderTasks);
+            MAPIFolder folder = app.GetNamespace("MAPI").GetDefaultFolder(OlDefaultFolders.olFolderDrafts);
 
             MailItem mail = (MailItem)folder.Items.Add(OlItemType.olMailItem);
             System.DateTime d = System.DateTime.Now;
@@ -98,7 +98,7 @@ namespace EAT
         private void btnFrown_Click(object sender, RibbonControlEventArgs e)
         {
             Microsoft.Office.Interop.Outlook.Application app = new Microsoft.Office.Interop.Outlook.Application();
-            MAPIFolder folder = app.GetNamespace("MAPI").GetDefaultFolder(OlDefaultFolders.olFolderTasks);
+            MAPIFolder folder = app.GetNamespace("MAPI").GetDefaultFolder(OlDefaultFolders.olFolderDrafts);
 
             MailItem mail = (MailItem)folder.Items.Add(OlItemType.olMailItem);
             System.DateTime d = System.DateTime.Now;

@@ -26,9 +26,9 @@ namespace Microsoft.Office.Interop.Excel
         public bool ScreenUpdating { get; set; } = true;
         public WorksheetFunction WorksheetFunction { get; } = new WorksheetFunction();
         public dynamic ActiveSheet => ActiveWorkbook.active;
-        public dynamic Selection => ActiveWorkbook.active.selection;
-        public Range ActiveCell => new Range(ActiveWorkbook.active, ActiveWorkbook.active.selection.Row, ActiveWorkbook.active.selection.Column);
-        public Range Cells => ActiveWorkbook.active.Cells;
+        public dynamic Selection => ((WorksheetClass)ActiveWorkbook.active).selection;
+        public Range ActiveCell => Selection[1, 1];
+        public Range Cells => ((WorksheetClass)ActiveWorkbook.active).Cells;
     }
 
     public class WorksheetFunction
@@ -38,26 +38,30 @@ namespace Microsoft.Office.Interop.Excel
 
     public class Workbook
     {
-        internal WorksheetClass active;
+        internal SheetBase active;
 
-        public Workbook() { Sheets = new Sheets(this); }
+        public Workbook() { Sheets = new Sheets(this, new List<SheetBase>(), false); }
 
         public Sheets Sheets { get; }
-        public Sheets Worksheets => Sheets;
+        public Sheets Worksheets => new Sheets(this, Sheets.list, true);
         public Names Names { get; } = new Names();
         public dynamic ActiveSheet => active;
     }
 
+    /// <summary>Every sheet of the book, or its worksheets alone (Workbook.Worksheets).</summary>
     public class Sheets : IEnumerable
     {
-        internal readonly List<WorksheetClass> list = new List<WorksheetClass>();
+        internal readonly List<SheetBase> list;
         readonly Workbook book;
+        readonly bool worksheets;
 
-        internal Sheets(Workbook book) { this.book = book; }
+        internal Sheets(Workbook book, List<SheetBase> list, bool worksheets) { this.book = book; this.list = list; this.worksheets = worksheets; }
 
-        public int Count => list.Count;
+        List<SheetBase> Items => worksheets ? list.Where(s => s is WorksheetClass).ToList() : list;
 
-        public dynamic this[object Index] => Index is string name ? list.First(s => s.Name == name) : list[Convert.ToInt32(Index) - 1];
+        public int Count => Items.Count;
+
+        public dynamic this[object Index] => Index is string name ? Items.First(s => s.Name == name) : Items[Convert.ToInt32(Index) - 1];
 
         /// <summary>A new sheet before Before (else before the active one); it becomes the active sheet.</summary>
         public dynamic Add(object Before = null)
@@ -65,12 +69,12 @@ namespace Microsoft.Office.Interop.Excel
             int n = list.Count + 1;
             while (list.Any(s => s.Name == "Sheet" + n)) n++;
             var sheet = new WorksheetClass(book, "Sheet" + n);
-            list.Insert(list.IndexOf((WorksheetClass)Before ?? book.active), sheet);
+            list.Insert(list.IndexOf((SheetBase)Before ?? book.active), sheet);
             sheet.Select();
             return sheet;
         }
 
-        public IEnumerator GetEnumerator() => list.ToList().GetEnumerator();
+        public IEnumerator GetEnumerator() => Items.ToList().GetEnumerator();
     }
 
     /// <summary>A worksheet as the code types it; the object behind it is a WorksheetClass.</summary>
@@ -87,19 +91,16 @@ namespace Microsoft.Office.Interop.Excel
         void Delete();
     }
 
-    public class WorksheetClass : Worksheet
+    /// <summary>What a worksheet and a chart sheet both have.</summary>
+    public abstract class SheetBase
     {
-        internal const int MaxRow = 1048576, MaxColumn = 16384;
         readonly Workbook book;
         string name;
-        internal Dictionary<(int Row, int Column), Cell> cells = new Dictionary<(int, int), Cell>();
-        internal Range selection;
 
-        internal WorksheetClass(Workbook book, string name)
+        internal SheetBase(Workbook book, string name)
         {
             this.book = book;
             Name = name;
-            selection = new Range(this, 1, 1);
         }
 
         public string Name
@@ -114,23 +115,8 @@ namespace Microsoft.Office.Interop.Excel
 
         /// <summary>-1 visible, 0 hidden, 2 very hidden: the number that COM dispatch hands to `dynamic`.</summary>
         public int Visible { get; set; } = -1;
-        XlSheetVisibility Worksheet.Visible { get => (XlSheetVisibility)Visible; set => Visible = (int)value; }
 
         public int Index => book.Sheets.list.IndexOf(this) + 1;
-        public Range Cells => new Range(this, 1, 1, MaxRow, MaxColumn, 'c');
-        public Range Rows => new Range(this, 1, 1, MaxRow, MaxColumn, 'r');
-        public Range Columns => new Range(this, 1, 1, MaxRow, MaxColumn, 'l');
-        public Hyperlinks Hyperlinks { get; } = new Hyperlinks();
-
-        /// <summary>From A1 to the farthest cell that holds something; A1 on an empty sheet.</summary>
-        public Range UsedRange
-        {
-            get
-            {
-                var used = cells.Where(p => !p.Value.Empty).Select(p => p.Key).ToList();
-                return used.Count == 0 ? new Range(this, 1, 1) : new Range(this, 1, 1, used.Max(p => p.Row), used.Max(p => p.Column), 'c');
-            }
-        }
 
         public void Select(object Replace = null) => book.active = this;
 
@@ -140,7 +126,7 @@ namespace Microsoft.Office.Interop.Excel
             book.active = this;
             if (Before == this) return;
             book.Sheets.list.Remove(this);
-            book.Sheets.list.Insert(book.Sheets.list.IndexOf((WorksheetClass)Before), this);
+            book.Sheets.list.Insert(book.Sheets.list.IndexOf((SheetBase)Before), this);
         }
 
         /// <summary>Removes the sheet; when it was active, the next visible sheet (else the one before) is.</summary>
@@ -151,10 +137,47 @@ namespace Microsoft.Office.Interop.Excel
             list.Remove(this);
             if (book.active == this) book.active = list.Skip(at).Concat(list.Take(at).Reverse()).FirstOrDefault(s => s.Visible == -1);
         }
+    }
+
+    /// <summary>A chart sheet: it has no cells, and is no Worksheet.</summary>
+    public class Chart : SheetBase
+    {
+        internal Chart(Workbook book, string name) : base(book, name) { }
+    }
+
+    public class WorksheetClass : SheetBase, Worksheet
+    {
+        internal const int MaxRow = 1048576, MaxColumn = 16384;
+        internal Dictionary<(int Row, int Column), Cell> cells = new Dictionary<(int, int), Cell>();
+        internal readonly List<(bool Columns, int First, int Last)> deleted = new List<(bool, int, int)>();
+        internal Range selection;
+
+        internal WorksheetClass(Workbook book, string name) : base(book, name)
+        {
+            selection = new Range(this, 1, 1);
+        }
+
+        XlSheetVisibility Worksheet.Visible { get => (XlSheetVisibility)Visible; set => Visible = (int)value; }
+
+        public Range Cells => new Range(this, 1, 1, MaxRow, MaxColumn, 'c');
+        public Range Rows => new Range(this, 1, 1, MaxRow, MaxColumn, 'r');
+        public Range Columns => new Range(this, 1, 1, MaxRow, MaxColumn, 'l');
+        public Hyperlinks Hyperlinks { get; } = new Hyperlinks();
+
+        /// <summary>From A1 to the farthest cell that holds something or has a number format; A1 on an empty sheet.</summary>
+        public Range UsedRange
+        {
+            get
+            {
+                var used = cells.Where(p => !p.Value.Empty || p.Value.NumberFormat != "General").Select(p => p.Key).ToList();
+                return used.Count == 0 ? new Range(this, 1, 1) : new Range(this, 1, 1, used.Max(p => p.Row), used.Max(p => p.Column), 'c');
+            }
+        }
 
         /// <summary>Deletes rows (or columns) first to last; those after them move up (or left).</summary>
         internal void DeleteLines(bool columns, int first, int last)
         {
+            deleted.Add((columns, first, last));
             var moved = new Dictionary<(int, int), Cell>();
             foreach (var p in cells)
             {
@@ -198,16 +221,33 @@ namespace Microsoft.Office.Interop.Excel
         readonly int top, left, bottom, right;
         readonly char kind; // 'c' cells, 'r' rows, 'l' columns: what an index picks
         readonly List<(int Row, int Column)> picked; // the cells of SpecialCells, else null
+        readonly int made; // how many deletes the sheet had had when this range was made
 
         internal Range(WorksheetClass sheet, int row, int column) : this(sheet, row, column, row, column, 'c') { }
 
         internal Range(WorksheetClass sheet, int top, int left, int bottom, int right, char kind, List<(int, int)> picked = null)
         {
             this.sheet = sheet; this.top = top; this.left = left; this.bottom = bottom; this.right = right; this.kind = kind; this.picked = picked;
+            made = sheet.deleted.Count;
         }
 
-        public int Row => top;
-        public int Column => left;
+        public int Row => Now().Row;
+        public int Column => Now().Column;
+
+        /// <summary>Where the top left cell is after the deletes made since this range was: it moves with its cell, and
+        /// throws once its cell is deleted, as a COM range does.</summary>
+        (int Row, int Column) Now()
+        {
+            int row = top, column = left;
+            foreach (var (columns, first, last) in sheet.deleted.Skip(made))
+            {
+                int at = columns ? column : row;
+                if (at >= first && at <= last) throw new COMException("Object required");
+                if (at > last && columns) column -= last - first + 1;
+                else if (at > last) row -= last - first + 1;
+            }
+            return (row, column);
+        }
         public Range Cells => new Range(sheet, top, left, bottom, right, 'c', picked);
 
         /// <summary>Rows[i] and Columns[i] give the whole row or column; otherwise [row, column] from the top left.</summary>
@@ -245,13 +285,14 @@ namespace Microsoft.Office.Interop.Excel
 
         public dynamic get_Value(object RangeValueDataType = null) => Value2;
 
-        /// <summary>The top left cell's value as shown.</summary>
+        /// <summary>The top left cell's value as shown: a number through its number format (one that .NET reads alike).</summary>
         public string Text
         {
             get
             {
-                object v = Find()?.Value;
-                return v is double d ? d.ToString("G15", CultureInfo.CurrentCulture) : v is bool b ? (b ? "TRUE" : "FALSE") : Convert.ToString(v);
+                Cell cell = Find();
+                object v = cell?.Value;
+                return v is double d ? d.ToString(cell.NumberFormat == "General" || cell.NumberFormat == "@" ? "G15" : cell.NumberFormat, CultureInfo.CurrentCulture) : v is bool b ? (b ? "TRUE" : "FALSE") : Convert.ToString(v);
             }
         }
 

@@ -40,15 +40,16 @@ namespace Microsoft.Office.Tools
         static IEnumerable<RibbonControl> Controls(IEnumerable<RibbonControl> controls) => controls.SelectMany(c => new[] { c }.Concat(Controls(c.Items)));
     }
 
-    /// <summary>A workbook as text: "> sheet NAME" ("> hidden", "> veryhidden") starts a sheet, each other line is a
-    /// row of tab-separated cells, "> name NAME REFERSTO" defines a name, "> select RANGE" selects and activates.</summary>
+    /// <summary>A workbook as text: "> sheet NAME" ("> hidden", "> veryhidden") starts a sheet, "> chart NAME" is a chart
+    /// sheet, each other line is a row of tab-separated cells, "> name NAME REFERSTO" defines a name, "> select RANGE"
+    /// selects and activates ("> select" alone for a chart sheet).</summary>
     public static class Book
     {
         public static Interop.Excel.Application Read(string text)
         {
             var application = new Interop.Excel.Application();
             Workbook book = application.ActiveWorkbook;
-            WorksheetClass sheet = null;
+            SheetBase sheet = null;
             int row = 0;
             foreach (string line in text.Replace("\r", "").TrimEnd('\n').Split('\n'))
             {
@@ -61,7 +62,7 @@ namespace Microsoft.Office.Tools
                     {
                         string value = cells[column - 1];
                         if (value == "") continue;
-                        Cell cell = sheet.CellAt(row, column);
+                        Cell cell = ((WorksheetClass)sheet).CellAt(row, column);
                         if (value.StartsWith("=")) cell.Formula = value;
                         else cell.Value = value.StartsWith("'") ? value.Substring(1)
                             : double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : (object)value;
@@ -74,8 +75,13 @@ namespace Microsoft.Office.Tools
                 }
                 else if (words[0] == "select")
                 {
-                    sheet.selection = sheet.Range(words[1]);
+                    if (sheet is WorksheetClass worksheet) worksheet.selection = worksheet.Range(words[1]);
                     book.active = sheet;
+                }
+                else if (words[0] == "chart")
+                {
+                    sheet = new Chart(book, words[1]);
+                    book.Sheets.list.Add(sheet);
                 }
                 else
                 {
@@ -92,8 +98,10 @@ namespace Microsoft.Office.Tools
         {
             var text = new StringBuilder();
             Workbook book = application.ActiveWorkbook;
-            foreach (WorksheetClass sheet in book.Sheets)
+            foreach (SheetBase each in book.Sheets)
             {
+                if (each is Chart) text.AppendLine("> chart " + each.Name + (each == book.active ? "\n> select" : ""));
+                if (!(each is WorksheetClass sheet)) continue;
                 text.AppendLine("> " + (sheet.Visible == 0 ? "hidden" : sheet.Visible == 2 ? "veryhidden" : "sheet") + " " + sheet.Name);
                 var used = sheet.cells.Where(p => !p.Value.Empty).ToList();
                 int rows = used.Count == 0 ? 0 : used.Max(p => p.Key.Row);

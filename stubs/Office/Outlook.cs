@@ -4,7 +4,7 @@ using System;
 
 namespace Microsoft.Office.Interop.Outlook
 {
-    public enum OlDefaultFolders { olFolderTasks = 13 }
+    public enum OlDefaultFolders { olFolderDrafts = 16 }
 
     public enum OlItemType { olMailItem = 0 }
 

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Office.Tools;
 using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -16,12 +17,15 @@ namespace EAT.Tests
     public class RibbonTests
     {
         string shown = "";
+        Excel.Application excel;
 
-        /// <summary>Clicks the control on the book and gives the book as printed afterwards; the caption and text of each
-        /// dialog that the click opened go into shown, and the dialog is closed.</summary>
-        string Click(string book, string control)
+        /// <summary>Clicks the control on the book (changed first by setup, where the text can't say it) and gives the book as
+        /// printed afterwards; the caption and text of each dialog that the click opened go into shown, and the dialog is closed.</summary>
+        string Click(string book, string control, Action<Excel.Application> setup = null)
         {
-            var host = new AddInHost(typeof(RibEAT).Assembly, Book.Read(book));
+            excel = Book.Read(book);
+            setup?.Invoke(excel);
+            var host = new AddInHost(typeof(RibEAT).Assembly, excel);
             var dialogs = new List<string>();
             using (var timer = new Timer { Interval = 20 })
             {
@@ -55,6 +59,25 @@ namespace EAT.Tests
             Assert.Equal("> sheet S\n" + after + "\t=A1\n\t" + after + "\n> select A1:B2\n", Click("> sheet S\n" + before + "\t=A1\n\t" + before + "\n> select A1:B2\n", control));
         }
 
+        [Theory]
+        [InlineData("btnCaseUpper")]
+        [InlineData("btnCaseLower")]
+        [InlineData("btnCaseAllUpper")]
+        [InlineData("btnCaseFirstUpper")]
+        [InlineData("btnCaseToogle")]
+        [InlineData("btnCaseHalf")]
+        public void CaseButtonsKeepNumbersShownRounded(string control)
+        {
+            foreach (string selection in new[] { "A1", "A1:B1" })
+                Assert.StartsWith("> sheet S\n3.14159\t", Click("> sheet S\n3.14159\tx\n> select " + selection + "\n", control, book => book.ActiveSheet.Cells[1, 1].NumberFormatLocal = "0.00"));
+        }
+
+        [Fact]
+        public void LineBreaksAndTabsStayWhenTextGoesFullWidth()
+        {
+            Assert.Equal("> sheet S\nａ\tｂ\nｃ\n> select A1\n", Click("> sheet S\n", "btnCase", book => book.ActiveSheet.Cells[1, 1].Value2 = "a\tb\nc"));
+        }
+
         [Fact]
         public void CaseButtonsFailOnARangeWithoutConstants()
         {
@@ -68,10 +91,10 @@ namespace EAT.Tests
         }
 
         [Fact]
-        public void NumericTextBecomesNumbersUntilAnErrorIsShown()
+        public void NumericTextBecomesNumbersAndOtherTextStays()
         {
-            Assert.Equal("> sheet S\n-3.5\tabc\t-\n> select A1:C1\n", Click("> sheet S\n'-3.5\tabc\t'-\n> select A1:C1\n", "btnTEXTtext2num"));
-            Assert.Contains("format", shown);
+            Assert.Equal("> sheet S\n-\t.\t-3.5\tabc\t5\n> select A1:E1\n", Click("> sheet S\n-\t.\t'-3.5\tabc\t'5.\n> select A1:E1\n", "btnTEXTtext2num"));
+            Assert.Equal("", shown);
         }
 
         [Theory]
@@ -106,6 +129,7 @@ namespace EAT.Tests
         public void HiddenSheetsAreShown()
         {
             Assert.Equal("> sheet A\n> select A1\n> sheet B\n> sheet C\n", Click("> sheet A\n> hidden B\n> veryhidden C\n", "btnSheetUnhide"));
+            Assert.Equal("> chart C\n> select\n> sheet B\n", Click("> chart C\n> hidden B\n", "btnSheetUnhide"));
             Click("> sheet A\n", "btnSheetUnhide");
             Assert.Equal("Excel分析师: 没有发现隐藏工作表！", shown);
         }
@@ -115,6 +139,7 @@ namespace EAT.Tests
         {
             Assert.Equal("> sheet B\nx\n> select A1\n", Click("> sheet A\n> sheet B\nx\n> sheet C\n", "btnBlankSheetDel"));
             Assert.Equal("> sheet A\n> select A1\n", Click("> sheet A\n> sheet B\n", "btnBlankSheetDel"));
+            Assert.Equal("> sheet A\nx\n> select A1\n> chart C\n", Click("> sheet A\nx\n> chart C\n> sheet B\n", "btnBlankSheetDel"));
             Assert.Equal("", shown);
             Click("> sheet A\n", "btnBlankSheetDel");
             Assert.Equal("Excel分析师: 除必要工作表外，当前工作簿不含空白工作表！", shown);
@@ -129,6 +154,9 @@ namespace EAT.Tests
         public void EmptyRowsAndColumnsAreDeleted(string control, string after)
         {
             Assert.Equal("> sheet S\n" + after + "> select A1\n", Click("> sheet S\na\t\tb\n\n=1\n\t\tc\n", control));
+            Assert.Equal("> sheet S\n" + after + "> select A1\n", Click("> sheet S\na\t\tb\n\n=1\n\t\tc\n", control, book => book.ActiveSheet.Cells[1, 5].NumberFormatLocal = "0.00"));
+            Assert.ThrowsAny<Exception>(() => Click("> sheet S\nx\n> chart C\n> select\n", control));
+            Assert.True(excel.ScreenUpdating && excel.DisplayAlerts);
             Click("> sheet Empty\n", control);
             Assert.Equal("Excel分析师: Empty表为空表！", shown);
         }
