@@ -241,10 +241,9 @@ namespace Microsoft.Office.Interop.Excel
             int row = top, column = left;
             foreach (var (columns, first, last) in sheet.deleted.Skip(made))
             {
-                int at = columns ? column : row;
+                ref int at = ref columns ? ref column : ref row;
                 if (at >= first && at <= last) throw new COMException("Object required");
-                if (at > last && columns) column -= last - first + 1;
-                else if (at > last) row -= last - first + 1;
+                if (at > last) at -= last - first + 1;
             }
             return (row, column);
         }

@@ -100,8 +100,11 @@ namespace Microsoft.Office.Tools
             Workbook book = application.ActiveWorkbook;
             foreach (SheetBase each in book.Sheets)
             {
-                if (each is Chart) text.AppendLine("> chart " + each.Name + (each == book.active ? "\n> select" : ""));
-                if (!(each is WorksheetClass sheet)) continue;
+                if (!(each is WorksheetClass sheet))
+                {
+                    text.AppendLine("> chart " + each.Name + (each == book.active ? "\n> select" : ""));
+                    continue;
+                }
                 text.AppendLine("> " + (sheet.Visible == 0 ? "hidden" : sheet.Visible == 2 ? "veryhidden" : "sheet") + " " + sheet.Name);
                 var used = sheet.cells.Where(p => !p.Value.Empty).ToList();
                 int rows = used.Count == 0 ? 0 : used.Max(p => p.Key.Row);
