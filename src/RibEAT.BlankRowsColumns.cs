@@ -23,11 +23,11 @@ namespace EAT
                 if (oXL.WorksheetFunction.CountA(sheet.UsedRange.Cells) > 0)
                 {
                     // The last cell bounds the scan, so rows past it are never checked.
-                    var lUsedRange = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
+                    var lLastCell = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
                     // Walks bottom-up because each delete shifts the rows below it up by one; going
                     // top-down would skip the row after every deleted one. Example: with rows 3 and 4
                     // empty, deleting row 3 moves row 4 into row 3.
-                    for (int i = lUsedRange.Row; i >= 1; i--)
+                    for (int i = lLastCell.Row; i >= 1; i--)
                     {
                         // CountA counts any non-empty cell, so a row whose only content is a formula
                         // returning "" is kept.
@@ -59,10 +59,10 @@ namespace EAT
                 Microsoft.Office.Interop.Excel.Application oXL = Globals.ThisAddIn.Application;
                 if (oXL.WorksheetFunction.CountA(sheet.UsedRange.Cells) > 0)
                 {
-                    var lUsedRange = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
+                    var lLastCell = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
                     // Runs right-to-left, since deleting a column shifts the columns to its right one
                     // place left.
-                    for (int i = lUsedRange.Column; i >= 1; i--)
+                    for (int i = lLastCell.Column; i >= 1; i--)
                     {
                         if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Columns[i])) == 0))
                         {
@@ -92,10 +92,10 @@ namespace EAT
                 Microsoft.Office.Interop.Excel.Application oXL = Globals.ThisAddIn.Application;
                 if (oXL.WorksheetFunction.CountA(sheet.UsedRange.Cells) > 0)
                 {
-                    var lUsedRange = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
-                    int lRowCount = lUsedRange.Column;
+                    var lLastCell = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
+                    int lRowCount = lLastCell.Column;
                     // The last cell's row is read now: deleting its column deletes the last cell.
-                    int lLastRow = lUsedRange.Row;
+                    int lLastRow = lLastCell.Row;
                     // Columns are cleared before rows, and each loop runs from the far end for the
                     // same shifting reason.
                     for (int i = lRowCount; i >= 1; i--)

@@ -136,7 +136,7 @@ namespace EAT
             this.btnDes.Click += this.btnDes_Click;
             this.btnSheetUnhide.Label = "取消隐藏工作表";
             this.btnSheetUnhide.Name = "btnSheetUnhide";
-            this.btnSheetUnhide.Click += this.btnSheetHide_Click;
+            this.btnSheetUnhide.Click += this.btnSheetUnhide_Click;
             this.sBtnSheetBlank.Items.Add(this.btnBlankSheetDel);
             this.sBtnSheetBlank.Label = "空白工作表";
             this.sBtnSheetBlank.Name = "sBtnSheetBlank";

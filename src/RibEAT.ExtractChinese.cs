@@ -22,31 +22,31 @@ namespace EAT
                     Excel.Range rngCurrentArea = Globals.ThisAddIn.Application.Selection;
 
                     //データの流し込み
-                    foreach (Excel.Range CELL in rngCurrentArea)
+                    foreach (Excel.Range cell in rngCurrentArea)
                     {
-                        if (CELL.Value2 != null)
+                        if (cell.Value2 != null)
                         {
-                            string HENKAN = "";
-                            for (int i = 0; i < CELL.Text.Length; i++)
+                            string wideText = "";
+                            for (int i = 0; i < cell.Text.Length; i++)
                             {
-                                string En = CELL.Text.Substring(i, 1);
+                                string character = cell.Text.Substring(i, 1);
                                 // Any character above U+00FF counts, so accented Latin letters
                                 // such as é are dropped.
-                                Regex rg1 = new Regex(@"[^\x00-\xFF]");
-                                Regex rg2 = new Regex(@"　");
+                                Regex wideRegex = new Regex(@"[^\x00-\xFF]");
+                                Regex ideographicSpaceRegex = new Regex(@"　");
 
-                                if (rg1.IsMatch(En) == true || rg2.IsMatch(En) == true)
+                                if (wideRegex.IsMatch(character) == true || ideographicSpaceRegex.IsMatch(character) == true)
                                 {
-                                    HENKAN += En;
+                                    wideText += character;
                                 }
 
                             }
 
                             // If nothing matches, the right-hand cell keeps its old value.
-                            if (HENKAN != "")
+                            if (wideText != "")
                             {
                                 // Overwrites whatever is in the next column.
-                                Globals.ThisAddIn.Application.Cells[CELL.Row, CELL.Column + 1].Value2 = HENKAN;
+                                Globals.ThisAddIn.Application.Cells[cell.Row, cell.Column + 1].Value2 = wideText;
                             }
                         }
                     }
@@ -57,27 +57,27 @@ namespace EAT
                     // the catch below reports that.
                     Excel.Range rngCurrentArea = Globals.ThisAddIn.Application.Selection.SpecialCells(Excel.XlCellType.xlCellTypeConstants);
                     //データの流し込み
-                    foreach (Excel.Range CELL in rngCurrentArea)
+                    foreach (Excel.Range cell in rngCurrentArea)
                     {
-                        if (CELL.Value2 != null)
+                        if (cell.Value2 != null)
                         {
-                            string HENKAN = "";
-                            for (int i = 0; i < CELL.Text.Length; i++)
+                            string wideText = "";
+                            for (int i = 0; i < cell.Text.Length; i++)
                             {
-                                string En = CELL.Text.Substring(i, 1);
-                                Regex rg1 = new Regex(@"[^\x00-\xFF]");
-                                Regex rg2 = new Regex(@"　");
+                                string character = cell.Text.Substring(i, 1);
+                                Regex wideRegex = new Regex(@"[^\x00-\xFF]");
+                                Regex ideographicSpaceRegex = new Regex(@"　");
 
-                                if (rg1.IsMatch(En) == true || rg2.IsMatch(En) == true)
+                                if (wideRegex.IsMatch(character) == true || ideographicSpaceRegex.IsMatch(character) == true)
                                 {
-                                    HENKAN += En;
+                                    wideText += character;
                                 }
 
                             }
 
-                            if (HENKAN != "")
+                            if (wideText != "")
                             {
-                                Globals.ThisAddIn.Application.Cells[CELL.Row, CELL.Column + 1].Value2 = HENKAN;
+                                Globals.ThisAddIn.Application.Cells[cell.Row, cell.Column + 1].Value2 = wideText;
                             }
                         }
                     }

@@ -31,20 +31,20 @@ namespace EAT
                     // below shows that as a message.
                     range = Globals.ThisAddIn.Application.Selection.SpecialCells(Excel.XlCellType.xlCellTypeConstants);
                 }
-                foreach (Excel.Range range2 in range)
+                foreach (Excel.Range cell in range)
                 {
-                    if (range2.Value2 != null)
+                    if (cell.Value2 != null)
                     {
                         string s = "";
                         int index = 0;
                         // Reads the displayed Text, so number formats shape what is copied.
-                        while (index <= range2.Text.Length - 1)
+                        while (index <= cell.Text.Length - 1)
                         {
-                            string value = range2.Text.Substring(index, 1);
-                            Regex regex = new Regex("^[A-Za-z]+$");
-                            Regex regex1 = new Regex(@" ");
-                            Regex regex2 = new Regex(@"[\-,\/,\|,\$,\+,\%,\&,\',\(,\),\*,\x20-\x2f,\x3a-\x40,\x5b-\x60,\x7b-\x7e,\x80-\xFF]");
-                            if (regex.IsMatch(value) || regex1.IsMatch(value) || regex2.IsMatch(value))
+                            string value = cell.Text.Substring(index, 1);
+                            Regex letterRegex = new Regex("^[A-Za-z]+$");
+                            Regex spaceRegex = new Regex(@" ");
+                            Regex symbolRegex = new Regex(@"[\-,\/,\|,\$,\+,\%,\&,\',\(,\),\*,\x20-\x2f,\x3a-\x40,\x5b-\x60,\x7b-\x7e,\x80-\xFF]");
+                            if (letterRegex.IsMatch(value) || spaceRegex.IsMatch(value) || symbolRegex.IsMatch(value))
                             {
                                 s += value;
                             }
@@ -54,7 +54,7 @@ namespace EAT
                         {
                             // Overwrites the cell to the right. A cell with no kept characters
                             // leaves its neighbour untouched.
-                            Globals.ThisAddIn.Application.Cells[range2.Row, range2.Column + 1].Value2 = s;
+                            Globals.ThisAddIn.Application.Cells[cell.Row, cell.Column + 1].Value2 = s;
                         }
                     }
                 }

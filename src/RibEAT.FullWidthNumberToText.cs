@@ -10,13 +10,13 @@ namespace EAT
         //半角转全角
         private void btnCase_Click(object sender, RibbonControlEventArgs e)
         {
-            Microsoft.Office.Interop.Excel.Range rPl;
+            Microsoft.Office.Interop.Excel.Range selectedRange;
             if (Globals.ThisAddIn.Application.Selection.Address == Globals.ThisAddIn.Application.ActiveCell.Address)
-                rPl = Globals.ThisAddIn.Application.Selection;
+                selectedRange = Globals.ThisAddIn.Application.Selection;
             else
-                rPl = Globals.ThisAddIn.Application.Selection.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeConstants);
+                selectedRange = Globals.ThisAddIn.Application.Selection.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeConstants);
 
-            foreach (Microsoft.Office.Interop.Excel.Range r in rPl)//循环单元格
+            foreach (Microsoft.Office.Interop.Excel.Range r in selectedRange)//循环单元格
             {
                 // Text is the displayed string, so the result follows the cell's current display
                 // format.
@@ -44,22 +44,22 @@ namespace EAT
         {
             try
             {
-                Microsoft.Office.Interop.Excel.Range rPl;
+                Microsoft.Office.Interop.Excel.Range selectedRange;
                 if (Globals.ThisAddIn.Application.Selection.Address == Globals.ThisAddIn.Application.ActiveCell.Address)
-                    rPl = Globals.ThisAddIn.Application.Selection;
+                    selectedRange = Globals.ThisAddIn.Application.Selection;
                 else
-                    rPl = Globals.ThisAddIn.Application.Selection.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeConstants);
-                foreach (Microsoft.Office.Interop.Excel.Range r in rPl)//循环单元格
+                    selectedRange = Globals.ThisAddIn.Application.Selection.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeConstants);
+                foreach (Microsoft.Office.Interop.Excel.Range r in selectedRange)//循环单元格
                 {
                     // Empty cells and non-numeric values are skipped.
                     if (r.Value2 != null && r.get_Value().GetType().ToString() == "System.Double")
                     {
-                        string tmp = r.NumberFormatLocal;
+                        string oldFormat = r.NumberFormatLocal;
                         // The text format must be set before writing, or Excel turns the string
                         // back into a number; the old format is restored afterwards.
                         r.NumberFormatLocal = "@";
                         r.Value2 = Convert.ToString(r.get_Value());
-                        r.NumberFormatLocal = tmp;
+                        r.NumberFormatLocal = oldFormat;
                     }
                 }
             }

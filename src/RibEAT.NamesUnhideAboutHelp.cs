@@ -42,15 +42,15 @@ namespace EAT
             else
             {
                 Int32 delCount = 0;                
-                foreach (Excel.Name strname in Globals.ThisAddIn.Application.ActiveWorkbook.Names)
+                foreach (Excel.Name name in Globals.ThisAddIn.Application.ActiveWorkbook.Names)
                 {
-                    string cnt=strname.RefersTo;
+                    string refersTo=name.RefersTo;
                     // RefersTo starts with "=", so a match is found at index 1 or later; for
                     // "=#REF!$A$1" IndexOf gives 1. A result of -1 means no broken reference.
-                    if (cnt.IndexOf("#REF!", 0, cnt.Length) > 0)
+                    if (refersTo.IndexOf("#REF!", 0, refersTo.Length) > 0)
                     {
                         delCount = delCount + 1;
-                        strname.Delete();
+                        name.Delete();
                     }                                                              
                 }
                 // The count only chooses which message to show; the number itself is not
@@ -77,9 +77,9 @@ namespace EAT
             }
             else
             {
-                foreach (Excel.Name strname in Globals.ThisAddIn.Application.ActiveWorkbook.Names)
+                foreach (Excel.Name name in Globals.ThisAddIn.Application.ActiveWorkbook.Names)
                 {
-                    strname.Delete();                   
+                    name.Delete();                   
                 }
                 System.Windows.Forms.MessageBox.Show("所有名称删除成功！", "Excel分析师", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
@@ -93,7 +93,7 @@ namespace EAT
         /// <summary>
         /// Makes every worksheet in the active workbook visible.
         /// </summary>
-        private void btnSheetHide_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e)
+        private void btnSheetUnhide_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e)
         {
             Boolean isHidden = false;
             foreach (Excel.Worksheet ws in Globals.ThisAddIn.Application.ActiveWorkbook.Worksheets)
@@ -115,9 +115,9 @@ namespace EAT
 
         private void btnAbout_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e)
         {
-            AboutBoxEAT AbTime = new AboutBoxEAT();
+            AboutBoxEAT aboutBox = new AboutBoxEAT();
             // Modal, so the ribbon handler returns only after the box is closed.
-            AbTime.ShowDialog();
+            aboutBox.ShowDialog();
         }
 
         private void btnHelp_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e)
