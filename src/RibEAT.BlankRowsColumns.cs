@@ -31,7 +31,7 @@ namespace EAT
                     {
                         // CountA counts any non-empty cell, so a row whose only content is a formula
                         // returning "" is kept.
-                        if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Rows[i])) == 0))
+                        if (oXL.WorksheetFunction.CountA(sheet.Rows[i]) == 0)
                         {
                             sheet.Rows[i].Delete();
                         }
@@ -64,7 +64,7 @@ namespace EAT
                     // place left.
                     for (int i = lLastCell.Column; i >= 1; i--)
                     {
-                        if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Columns[i])) == 0))
+                        if (oXL.WorksheetFunction.CountA(sheet.Columns[i]) == 0)
                         {
                             sheet.Columns[i].Delete();
                         }
@@ -93,22 +93,20 @@ namespace EAT
                 if (oXL.WorksheetFunction.CountA(sheet.UsedRange.Cells) > 0)
                 {
                     var lLastCell = sheet.Cells.SpecialCells(Microsoft.Office.Interop.Excel.XlCellType.xlCellTypeLastCell);
-                    int lRowCount = lLastCell.Column;
                     // The last cell's row is read now: deleting its column deletes the last cell.
                     int lLastRow = lLastCell.Row;
                     // Columns are cleared before rows, and each loop runs from the far end for the
                     // same shifting reason.
-                    for (int i = lRowCount; i >= 1; i--)
+                    for (int i = lLastCell.Column; i >= 1; i--)
                     {
-                        if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Columns[i])) == 0))
+                        if (oXL.WorksheetFunction.CountA(sheet.Columns[i]) == 0)
                         {
                             sheet.Columns[i].Delete();
                         }
                     }
-                    lRowCount = lLastRow;
-                    for (int j = lRowCount; j >= 1; j--)
+                    for (int j = lLastRow; j >= 1; j--)
                     {
-                        if (Convert.ToBoolean(oXL.WorksheetFunction.CountA((sheet.Rows[j])) == 0))
+                        if (oXL.WorksheetFunction.CountA(sheet.Rows[j]) == 0)
                         {
                             sheet.Rows[j].Delete();
                         }

@@ -19,7 +19,7 @@ namespace EAT
 			// The addresses match only when one cell is selected; SpecialCells on a single cell
 			// would search the whole used range of the sheet.
 			if (Globals.ThisAddIn.Application.Selection.Address == Globals.ThisAddIn.Application.ActiveCell.Address) {
-                Excel.Range lRng = (Excel.Range)Globals.ThisAddIn.Application.Selection;
+                Excel.Range lRng = Globals.ThisAddIn.Application.Selection;
                 foreach (Excel.Range tCell in lRng)
                 {
                     if (!(tCell.Value2 is string)) continue;
@@ -53,20 +53,20 @@ namespace EAT
 		private void btnCaseLower_Click (object sender, RibbonControlEventArgs e)
 		{
             if (Globals.ThisAddIn.Application.Selection.Address == Globals.ThisAddIn.Application.ActiveCell.Address) {
-                Excel.Range lRng = (Excel.Range)Globals.ThisAddIn.Application.Selection;
+                Excel.Range lRng = Globals.ThisAddIn.Application.Selection;
                 foreach (Excel.Range tCell in lRng)
                 {
                     // Only text is changed: Text is the displayed string, so a number written back
                     // from it would keep only what its format shows.
                     if (!(tCell.Value2 is string)) continue;
-                    tCell.Value2 = (tCell.Text).ToLower();
+                    tCell.Value2 = tCell.Text.ToLower();
                 }
 			} else {
                 Excel.Range lRng = Globals.ThisAddIn.Application.Selection.SpecialCells(Excel.XlCellType.xlCellTypeConstants);
                 foreach (Excel.Range tCell in lRng)
                 {
                     if (!(tCell.Value2 is string)) continue;
-                    tCell.Value2 = (tCell.Text).ToLower();
+                    tCell.Value2 = tCell.Text.ToLower();
                 }
             }
 
@@ -76,18 +76,18 @@ namespace EAT
 		private void btnCaseAllUpper_Click (object sender, RibbonControlEventArgs e)
 		{
             if (Globals.ThisAddIn.Application.Selection.Address == Globals.ThisAddIn.Application.ActiveCell.Address) {
-                Excel.Range lRng = (Excel.Range)Globals.ThisAddIn.Application.Selection;
+                Excel.Range lRng = Globals.ThisAddIn.Application.Selection;
                 foreach (Excel.Range tCell in lRng)
                 {
                     if (!(tCell.Value2 is string)) continue;
-                    tCell.Value2 = (tCell.Text).ToUpper();
+                    tCell.Value2 = tCell.Text.ToUpper();
                 }
 			} else {
                 Excel.Range lRng = Globals.ThisAddIn.Application.Selection.SpecialCells(Excel.XlCellType.xlCellTypeConstants);
                 foreach (Excel.Range tCell in lRng)
                 {
                     if (!(tCell.Value2 is string)) continue;
-                    tCell.Value2 = (tCell.Text).ToUpper();
+                    tCell.Value2 = tCell.Text.ToUpper();
                 }
 			}
 		}

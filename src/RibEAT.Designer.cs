@@ -103,10 +103,10 @@ namespace EAT
             this.btnCase.Click += this.btnCase_Click;
             this.btnTEXTnum2text.Label = "数字转换文本";
             this.btnTEXTnum2text.Name = "btnTEXTnum2text";
-            this.btnTEXTnum2text.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.btnTEXTnum2text_Click);
+            this.btnTEXTnum2text.Click += this.btnTEXTnum2text_Click;
             this.btnTEXTtext2num.Label = "文本转换数字";
             this.btnTEXTtext2num.Name = "btnTEXTtext2num";
-            this.btnTEXTtext2num.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.btnTEXTtext2num_Click);
+            this.btnTEXTtext2num.Click += this.btnTEXTtext2num_Click;
             this.separator3.Name = "separator3";
             this.btnTEXTnum.Label = "提取数字";
             this.btnTEXTnum.Name = "btnTEXTnum";

@@ -35,7 +35,7 @@ namespace EAT
                                 Regex wideRegex = new Regex(@"[^\x00-\xFF]");
                                 Regex ideographicSpaceRegex = new Regex(@"　");
 
-                                if (wideRegex.IsMatch(character) == true || ideographicSpaceRegex.IsMatch(character) == true)
+                                if (wideRegex.IsMatch(character) || ideographicSpaceRegex.IsMatch(character))
                                 {
                                     wideText += character;
                                 }
@@ -68,7 +68,7 @@ namespace EAT
                                 Regex wideRegex = new Regex(@"[^\x00-\xFF]");
                                 Regex ideographicSpaceRegex = new Regex(@"　");
 
-                                if (wideRegex.IsMatch(character) == true || ideographicSpaceRegex.IsMatch(character) == true)
+                                if (wideRegex.IsMatch(character) || ideographicSpaceRegex.IsMatch(character))
                                 {
                                     wideText += character;
                                 }

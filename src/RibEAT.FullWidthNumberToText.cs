@@ -67,7 +67,6 @@ namespace EAT
             {
                 MessageBox.Show(ex.Message);
             }
-            finally { }
         }
     }
 }

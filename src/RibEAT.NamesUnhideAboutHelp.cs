@@ -107,7 +107,7 @@ namespace EAT
                 }
             }
             // A message appears only when no sheet was hidden; unhiding sheets reports nothing.
-            if (isHidden == false)
+            if (!isHidden)
             {
                 System.Windows.Forms.MessageBox.Show("没有发现隐藏工作表！", "Excel分析师", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }

@@ -46,7 +46,7 @@ namespace EAT
                 // unchanged. Chart sheets have no cells and are passed over.
                 for (var i = objWB.Worksheets.Count; i >= 1; i--)
                 {
-                    if (!((objAPP.WorksheetFunction.CountA(objWB.Worksheets[i].UsedRange.Cells) != 0)))
+                    if (objAPP.WorksheetFunction.CountA(objWB.Worksheets[i].UsedRange.Cells) == 0)
                     {
                         // A workbook must keep at least one sheet, so the last empty sheet is kept.
                         if (objWB.Sheets.Count >= 2)
@@ -63,11 +63,11 @@ namespace EAT
                 Globals.ThisAddIn.Application.ScreenUpdating = true;
             }
 
-            if ((!blnExistAnyOne))
+            if (!blnExistAnyOne)
             {
                 // Nothing was deleted; a lone empty sheet gets its own message because it had to
                 // be kept.
-                if (((objWB.Sheets.Count == 1) && (!(objAPP.WorksheetFunction.CountA(objWB.Sheets[1].UsedRange.Cells) != 0))))
+                if (objWB.Sheets.Count == 1 && objAPP.WorksheetFunction.CountA(objWB.Sheets[1].UsedRange.Cells) == 0)
                 {
                     MessageBox.Show("除必要工作表外，当前工作簿不含空白工作表！", "Excel分析师", MessageBoxButtons.OK,
                         MessageBoxIcon.Asterisk);

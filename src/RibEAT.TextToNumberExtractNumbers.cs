@@ -76,12 +76,12 @@ namespace EAT
 
                     for (count = 0; count <= linestr.Count() - 1; count++)
                     {
-                        if ((linestr[count] != "") && (Regex.IsMatch(linestr[count].ToString(), @"^[+-]?\d*[.]?\d*$")))
+                        if ((linestr[count] != "") && (Regex.IsMatch(linestr[count], @"^[+-]?\d*[.]?\d*$")))
                         {
                             // Pieces made only of dots are dropped.
-                            if (Regex.IsMatch(linestr[count].ToString(), @"[^.]"))
+                            if (Regex.IsMatch(linestr[count], @"[^.]"))
                             {
-                                dic.Add(count, linestr[count].ToString());
+                                dic.Add(count, linestr[count]);
                             }
                         }
                     }

@@ -125,9 +125,9 @@ namespace EAT
                 // Sheets also holds chart sheets, and the name is compared exactly, case and all.
                 if (wb.Sheets[i].Name == "目录")
                 {
-                    // Visible -1 is the visible state; hidden (0) and very hidden (2) contents
-                    // sheets get the message instead of being selected.
-                    if (wb.Sheets[i].Visible == -1)
+                    // Hidden and very hidden contents sheets get the message instead of being
+                    // selected.
+                    if (wb.Sheets[i].Visible == (int)XlSheetVisibility.xlSheetVisible)
                     {
                         wb.Sheets[i].Select();
                         return;
@@ -205,7 +205,7 @@ namespace EAT
             {
                 // The first visible sheet may be a chart sheet; if none is visible, nothing is
                 // selected.
-                if (wb.Sheets[i].Visible == -1)
+                if (wb.Sheets[i].Visible == (int)XlSheetVisibility.xlSheetVisible)
                 {
                     wb.Sheets[i].Select();
                     return;
@@ -252,7 +252,7 @@ namespace EAT
 
             for (int i = start; i >= 1 && i <= wb.Sheets.Count; i += step)
             {
-                if (wb.Sheets[i].Visible == -1)
+                if (wb.Sheets[i].Visible == (int)XlSheetVisibility.xlSheetVisible)
                 {
                     wb.Sheets[i].Select();
                     return;
