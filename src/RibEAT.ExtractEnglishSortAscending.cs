@@ -69,7 +69,7 @@ namespace EAT
         {
             Dictionary<string, string> dict = new Dictionary<string, string>();
             Excel.Workbook wb = Globals.ThisAddIn.Application.ActiveWorkbook;
-            Excel.Worksheet wt_active = (Excel.Worksheet)wb.ActiveSheet;
+            Excel.Worksheet wt_active = wb.ActiveSheet;
 
             int count = wb.Sheets.Count;
 
